@@ -284,7 +284,7 @@ public class GameManagerMenuScript : Photon.PunBehaviour {
 	// pour se connecter à une partie locale existante. Client.
 	public void RejoindreServeurLocal(){
 		if(Network.peerType == NetworkPeerType.Disconnected){
-			UnityRPCScript.uRPC.ConnectToServer(string.Empty);
+			UnityRPCScript.uRPC.ConnectToServer(UnityRPCScript.uRPC.ipadress);
 		}
 	}
 

@@ -109,6 +109,7 @@ public static class Commands {
 			if (c is Dropdown) line += " value " + ((Dropdown)c).value;
 			if (c is Image) line += " sprite " + (((Image)c).sprite ? ((Image)c).sprite.name : "none") + " alpha " + ((Image)c).color.a;
 		}
+		if (!t.position.Equals (new Vector3 ())) line += " position " + t.position;
 		if (!t.localRotation.Equals (Quaternion.identity)) line += " rotation " + t.localRotation;
 		if (!t.localScale.Equals (new Vector3 (1, 1, 1))) line += " scale " + t.localScale;
 		Console.WriteLine (line);

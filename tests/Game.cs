@@ -10,19 +10,49 @@ using Xunit;
 public class Game : IDisposable {
 	protected readonly string dir = Directory.CreateTempSubdirectory ().FullName;
 	protected static readonly string server = StartServer ();
+	static readonly HttpClient http = new HttpClient ();
 
 	public Game () {
+		Directory.SetCurrentDirectory (dir);
 		Environment.SetEnvironmentVariable ("PERSISTENT_DATA_PATH", dir);
 		Environment.SetEnvironmentVariable ("PHOTON_LOBBY", Path.Combine (dir, "lobby.txt"));
 		Environment.SetEnvironmentVariable ("DATABASE_SERVER_URL", server);
 		PhotonNetwork.connected = PhotonNetwork.insideLobby = false;
 		PhotonNetwork.Friends = null;
+		SmartLocalization.LanguageManager.Instance.ChangeLanguage ("en");
 		Host.sceneBuilder = Scenes.Build;
 		Host.Reset ();
 	}
 
+	// an account on the server, signed in: its token
+	protected static string SignIn (string name, string url = null) {
+		string body = http.GetStringAsync ((url ?? server) + "login/" + name + "%40t.org/h").Result;
+		return body.Substring (10, 32);
+	}
+
+	protected static string Ask (string path) { return http.GetStringAsync (server + path).Result; }
+
+	protected static string Unique (string name) { return name + Guid.NewGuid ().ToString ("N").Substring (0, 6); }
+
+	protected void Lobby (params string[] lines) { File.WriteAllLines (Path.Combine (dir, "lobby.txt"), lines); }
+
+	protected static void InLobby () { PhotonNetwork.connected = PhotonNetwork.insideLobby = true; }
+
+	protected static GameManagerMenuScript gm { get { return GameManagerMenuScript.gm; } }
+
+	protected static float Level (string name) {
+		float value;
+		Scenes.mixer.GetFloat (name, out value);
+		return value;
+	}
+
+	// the active slots of a list
+	protected static List<Transform> Slots (string content) {
+		return Go (content).transform.Cast<Transform> ().Where (t => t.gameObject.activeSelf).ToList ();
+	}
+
 	// the stand-in database server, in this process, on a free loopback port
-	static string StartServer () {
+	protected static string StartServer () {
 		TcpListener free = new TcpListener (IPAddress.Loopback, 0);
 		free.Start ();
 		string port = ((IPEndPoint)free.LocalEndpoint).Port.ToString ();
@@ -56,6 +86,7 @@ public class Game : IDisposable {
 
 	public void Dispose () {
 		Network.Disconnect (0);
+		Directory.SetCurrentDirectory (Path.GetTempPath ());
 		Directory.Delete (dir, true);
 	}
 }

@@ -86,7 +86,7 @@ public static class Scenes {
 		manager.AddComponent<PlayerPrefsScript> ();
 		manager.AddComponent<MixLevels> ().masterMixer = mixer;
 		manager.AddComponent<OneSignalScript> ();
-		manager.AddComponent<SaveManager> ().continueButton = Make ("Canvas/MainMenu_Panel/Continue_Button");
+		manager.AddComponent<SaveManager> ().continueButton = Make ("Canvas/MainMenu_Panel/Continue_Button", false);
 		Add<UnityRPCScript> ("UnityRPC");
 
 		gm._gameversion = "1.0";

@@ -50,7 +50,7 @@ public class LaunchTests : Game {
 	public void RunTheLanServer () {
 		Load ();
 		UnityRPCScript.uRPC.LaunchServer ();
-		TcpClient client = new TcpClient ("127.0.0.1", 25001);
+		TcpClient client = new TcpClient ("127.0.0.1", 25001) { ReceiveTimeout = 2000 };
 		Wait (0.2f);
 		NetworkPlayer player = UnityRPCScript.uRPC.FindPlayerByIP ("127.0.0.1");
 		Assert.Equal (((IPEndPoint)client.Client.LocalEndPoint).Port, player.port);

@@ -71,6 +71,8 @@ namespace UnityEngine {
 		public static NetworkConnectionError Connect (string ip, int remotePort) {
 			TcpClient c = new TcpClient ();
 			try {
+				// an empty address names no host, as in Unity (.NET would take this machine)
+				if (string.IsNullOrEmpty (ip)) throw new ArgumentException ("no address to connect to");
 				c.Connect (ip, remotePort);
 			} catch (Exception e) {
 				Debug.Log (e.Message);

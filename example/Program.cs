@@ -107,6 +107,7 @@ public static class Commands {
 			if (c is InputField) line += " input \"" + ((InputField)c).text + "\"";
 			if (c is Toggle) line += ((Toggle)c).isOn ? " on" : " off";
 			if (c is Dropdown) line += " value " + ((Dropdown)c).value;
+			if (c is Camera) line += " depth " + ((Camera)c).depthTextureMode;
 			if (c is Image) line += " sprite " + (((Image)c).sprite ? ((Image)c).sprite.name : "none") + " alpha " + ((Image)c).color.a;
 		}
 		if (!t.position.Equals (new Vector3 ())) line += " position " + t.position;

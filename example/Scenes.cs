@@ -153,7 +153,7 @@ public static class Scenes {
 	}
 
 	static void MainLocal () {
-		Add<EnableCameraDepthInForward> ("Main Camera");
+		Add<EnableCameraDepthInForward> ("MainCamera");
 		Add<UnityRPCScript> ("UnityRPC");
 		Add<SaveManager> ("SaveManager");
 		Add<UIManager> ("UIManager");

@@ -132,10 +132,10 @@ public class LaunchTests : Game {
 	[Fact]
 	public void CameraDepth () {
 		Load ("mainLocal");
-		Assert.Equal (DepthTextureMode.Depth, C<Camera> ("Main Camera").depthTextureMode);
+		Assert.Equal (DepthTextureMode.Depth, C<Camera> ("MainCamera").depthTextureMode);
 		Host.LoadScene ("mainLocal");
-		C<Camera> ("Main Camera").depthTextureMode = DepthTextureMode.DepthNormals;
+		C<Camera> ("MainCamera").depthTextureMode = DepthTextureMode.DepthNormals;
 		Host.Step ();
-		Assert.Equal (DepthTextureMode.DepthNormals, C<Camera> ("Main Camera").depthTextureMode);
+		Assert.Equal (DepthTextureMode.DepthNormals, C<Camera> ("MainCamera").depthTextureMode);
 	}
 }

@@ -1,6 +1,7 @@
 // The host's part, as the Unity player would do it: loads the menu scene, steps frames and reads
 // commands from standard input, one a line, each followed by a frame (see README).
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -99,7 +100,8 @@ public static class Commands {
 
 	static void Print (Transform t, string indent) {
 		string line = indent + t.name;
-		int n = t.parent == null ? Host.roots.FindAll (r => r.name == t.name).IndexOf (t.gameObject) : Siblings (t);
+		IEnumerable<Transform> siblings = t.parent == null ? Host.roots.Select (r => r.transform) : t.parent.Cast<Transform> ();
+		int n = siblings.Where (s => s.name == t.name).ToList ().IndexOf (t);
 		if (n > 0) line += "#" + n;
 		if (!t.gameObject.activeSelf) line += " (inactive)";
 		foreach (Component c in t.gameObject.GetComponents ()) {
@@ -115,14 +117,5 @@ public static class Commands {
 		if (!t.localScale.Equals (new Vector3 (1, 1, 1))) line += " scale " + t.localScale;
 		Console.WriteLine (line);
 		foreach (Transform child in t) Print (child, indent + "  ");
-	}
-
-	static int Siblings (Transform t) {
-		int n = 0;
-		foreach (Transform s in t.parent) {
-			if (s == t) return n;
-			if (s.name == t.name) n++;
-		}
-		return n;
 	}
 }

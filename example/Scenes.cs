@@ -2,6 +2,7 @@
 // inspector's values. Art is blank: sprites with a name.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;
@@ -24,13 +25,9 @@ public static class Scenes {
 			found = null;
 			foreach (Transform t in level) if (t.name == p [0] && n-- == 0) { found = t; break; }
 			if (found == null) return null;
-			level = Children (found);
+			level = found.Cast<Transform> ();
 		}
 		return found.gameObject;
-	}
-
-	static IEnumerable<Transform> Children (Transform t) {
-		foreach (Transform child in t) yield return child;
 	}
 
 	// the object at a path, made where missing

@@ -79,15 +79,17 @@ public static class PhotonNetwork {
 
 	public static bool FindFriends (string[] friendsToFind) {
 		Friends = new List<FriendInfo> ();
+		List<string[]> players = Lobby ("player");
+		RoomInfo[] rooms = Rooms ();
 		foreach (string name in friendsToFind) {
 			FriendInfo friend = new FriendInfo { Name = name };
-			foreach (string[] w in Lobby ("player")) {
+			foreach (string[] w in players) {
 				if (w [1] == name) {
 					friend.IsOnline = true;
 					friend.Room = w.Length > 2 ? w [2] : null;
 				}
 			}
-			foreach (RoomInfo room in Rooms ()) {
+			foreach (RoomInfo room in rooms) {
 				if (room.Name == name) {
 					friend.IsOnline = true;
 					friend.Room = name;

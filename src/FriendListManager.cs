@@ -207,7 +207,7 @@ public class FriendListManager : Photon.PunBehaviour
 				transform.FindChild ("Cache_Image").GetComponent<Image> ().color = new Color (1, 1, 1, 1);
 				transform.FindChild ("Fleche_Image").GetComponent<Image> ().color = new Color (1, 1, 1, 1);
 			}
-			else
+			else if (transform.FindChild ("Fleche_Image"))
 			{
 				transform.FindChild ("Cache_Image").GetComponent<Image> ().color = new Color (1, 1, 1, 0);
 				transform.FindChild ("Fleche_Image").GetComponent<Image> ().color = new Color (1, 1, 1, 0);

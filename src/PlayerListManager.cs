@@ -110,7 +110,7 @@ public class PlayerListManager : MonoBehaviour {
 					if (this.transform.FindChild ("Fleche_Image") && this.playerNames.Count > 6) {
 					this.transform.FindChild ("Cache_Image").GetComponent<Image> ().color = new Color (1, 1, 1, 1);
 					this.transform.FindChild ("Fleche_Image").GetComponent<Image> ().color = new Color (1, 1, 1, 1);
-					} else {
+					} else if (this.transform.FindChild ("Fleche_Image")) {
 					this.transform.FindChild ("Cache_Image").GetComponent<Image> ().color = new Color (1, 1, 1, 0);
 					this.transform.FindChild ("Fleche_Image").GetComponent<Image> ().color = new Color (1, 1, 1, 0);
 					}
@@ -123,7 +123,7 @@ public class PlayerListManager : MonoBehaviour {
 
 		CoroutineWithData cd2 = new CoroutineWithData (this, GetConnectedPlayers (DatabaseServerAPI.api._GetPlayersConnected + PlayerPrefs.GetString ("ProfilToken") + "/Tokaido/30"));
 		yield return cd2.coroutine;
-			if ((string)cd.result != "fail") {	
+			if ((string)cd2.result != "fail") {	
 			// The body is a bare JSON array, which JsonUtility cannot parse at top level, so it is
 			// wrapped as {"playerNames": ...}.
 			PlayersConnected playersConnected = JsonUtility.FromJson<PlayersConnected> ("{\"playerNames\":" + this.playerNamesJSON + "}");
@@ -139,7 +139,7 @@ public class PlayerListManager : MonoBehaviour {
 			yield return request.Send ();
 			if (request.isError) {
 				Debug.Log ("WWW ERROR: " + request.error);  // error
-				yield return request.error;
+				yield return "fail";
 
 			} else {
 				Debug.Log ("Players Connected: " + request.downloadHandler.text);

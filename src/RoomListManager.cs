@@ -111,7 +111,7 @@ public class RoomListManager : MonoBehaviour {
 			if (this.transform.FindChild("Fleche_Image") && rooms.Length > 4) {
 				this.transform.FindChild ("Cache_Image").GetComponent<Image> ().color = new Color (1, 1, 1, 1);
 				this.transform.FindChild ("Fleche_Image").GetComponent<Image> ().color = new Color (1, 1, 1, 1);
-			} else {
+			} else if (this.transform.FindChild ("Fleche_Image")) {
 				this.transform.FindChild ("Cache_Image").GetComponent<Image> ().color = new Color (1, 1, 1, 0);
 				this.transform.FindChild ("Fleche_Image").GetComponent<Image> ().color = new Color (1, 1, 1, 0);
 			}

@@ -57,11 +57,8 @@ public class UnityRPCScript : MonoBehaviour {
 	}
 
 	void OnFailedToConnect(NetworkConnectionError error){
-		// The error panel is shown only for ConnectionFailed or when the local address is
-		// 127.0.0.1.
-		if(error == NetworkConnectionError.ConnectionFailed || Network.player.ipAddress.ToString() == "127.0.0.1"){
-			GameManagerMenuScript.gm.ShowErrorConnectionPanel ();
-		}
+		// Every failure replaces the loading panel with the error panel.
+		GameManagerMenuScript.gm.ShowErrorConnectionPanel ();
 	}
 
 	public void LaunchServer(){
@@ -70,6 +67,9 @@ public class UnityRPCScript : MonoBehaviour {
 			// connections.
 			bool useNat = !Network.HavePublicAddress();
 			NetworkConnectionError result = Network.InitializeServer(5, this.port, useNat);
+			if(result != NetworkConnectionError.NoError){
+				GameManagerMenuScript.gm.ShowErrorConnectionPanel ();
+			}
 		}
 	}
 

@@ -110,10 +110,13 @@ public class OnlineTests : Game {
 		Player (bo, cy);
 		Lobby ("room " + bo + " 1 4", "room " + cy + " 2 4 closed");
 		Load ();
+		UnityEngine.Object.Destroy (Go ("Canvas/FriendRooms_Panel/Fleche_Image"));
+		Wait (0.1f);
 		InLobby ();
 		C<FriendListManager> ("Canvas/FriendRooms_Panel").FindFriends ();
 		Wait (0.3f);
 		Assert.Equal (new[] { bo + "'s room - 1/4" }, Labels (friendRooms, "NameRoom_Text"));
+		Assert.False (Shown ("Canvas/FriendRooms_Panel/Loading_Image"));
 		C<FriendListManager> ("Canvas/FriendRooms_Panel").JoinFriend (Slots (friendRooms) [0].GetComponent<FriendClass> ());
 		Assert.Equal (bo, PlayerPrefs.GetString ("FriendRoom"));
 		Assert.Equal (1, PlayerPrefs.GetInt ("isJoiningFriend"));
@@ -150,12 +153,14 @@ public class OnlineTests : Game {
 		C<PlayerListManager> ("Canvas/PlayerList_Panel").RefreshList ();
 		Wait (0.3f);
 		int players = Slots ("Canvas/PlayerList_Panel/PlayerList_Mask/PlayerList_Content").Count;
+		C<RectTransform> ("Canvas/PlayerList_Panel/PlayerList_Mask/PlayerList_Content").anchoredPosition = new Vector2 (0, 50);
 		DatabaseServerAPI.api.serverURL = DatabaseServerAPI.api._GetPlayersConnected = "http://127.0.0.1:9/";
 		C<FriendListManager> ("Canvas/FriendList_Panel").FindFriends ();
 		C<PlayerListManager> ("Canvas/PlayerList_Panel").RefreshList ();
 		Wait (0.3f);
 		Assert.Single (Slots (friends));
 		Assert.Equal (players, Slots ("Canvas/PlayerList_Panel/PlayerList_Mask/PlayerList_Content").Count);
+		Assert.Equal (50, C<RectTransform> ("Canvas/PlayerList_Panel/PlayerList_Mask/PlayerList_Content").anchoredPosition.y);
 	}
 
 	[Fact]

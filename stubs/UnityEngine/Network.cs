@@ -30,8 +30,6 @@ namespace UnityEngine {
 		internal static ConcurrentQueue<object[]> messages = new ConcurrentQueue<object[]> ();
 		static int lastId;
 
-		public static NetworkPlayer player { get { return new NetworkPlayer { ipAddress = "127.0.0.1" }; } }
-
 		public static NetworkPlayer[] connections {
 			get { lock (players) return new List<NetworkPlayer> (players.Values).ToArray (); }
 		}

@@ -328,23 +328,23 @@ public class SaveManager : MonoBehaviour {
     void LoadDeck(string number, string index, List<CardClass> deckcible)
     {
         int compt = ES2.Load<int>(number);
-        List<CardClass> repasTemp = new List<CardClass>();
+        List<CardClass> deckTemp = new List<CardClass>();
         for (int i = 0; i < compt; i++)
         {
             for (int u = 0; u < deckcible.Count; u++)
             {
                 if (deckcible[u].id == ES2.Load<int>(index + i))
                 {
-                    repasTemp.Add(deckcible[u]);
+                    deckTemp.Add(deckcible[u]);
                     break;
                 }
             }
         }
         deckcible.Clear();
         deckcible.TrimExcess();
-        deckcible.AddRange(repasTemp);
-        repasTemp.Clear();
-        repasTemp.TrimExcess();
+        deckcible.AddRange(deckTemp);
+        deckTemp.Clear();
+        deckTemp.TrimExcess();
     }
 
     public void DeleteSave () {

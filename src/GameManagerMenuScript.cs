@@ -226,7 +226,6 @@ public class GameManagerMenuScript : Photon.PunBehaviour {
     {
 		// si on a des parties de 2 à 4 joueurs disponibles
 		if(PlayerPrefsScript.pps._isJoining == 1){
-			int _nbjoueurs = PlayerPrefsScript.pps._nbJoueurs;
 			if(!IsConnectedToPhotonServer()){
 				Debug.Log("Not connected to Photon Server.");
 				errorpanels[0].SetActive(true);
@@ -271,9 +270,9 @@ public class GameManagerMenuScript : Photon.PunBehaviour {
 	// pour lancer une partie Local : Serveur en premier
 	public void CreerServeurLocal(){
 		if(Network.peerType == NetworkPeerType.Disconnected){
-			// Up to 5 connections on port 25001; NAT punch-through is used when the machine has no
-			// public address. Does nothing if already a peer.
-			Network.InitializeServer(5,25001,!Network.HavePublicAddress());
+			// Up to 5 connections on the port that clients join; NAT punch-through is used when the
+			// machine has no public address. Does nothing if already a peer.
+			Network.InitializeServer(5,UnityRPCScript.uRPC.port,!Network.HavePublicAddress());
 			// Incoming messages wait until something sets this back to true, so none reach objects
 			// of the scene being unloaded.
 			Network.isMessageQueueRunning =false;							// fige les requetes client.
